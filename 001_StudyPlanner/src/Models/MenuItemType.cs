@@ -22,6 +22,7 @@ namespace StudyPlanner.Models
         Report,
         Dark,
         Privacy,
-        Light
+        Light,
+        StudySessions
     }
 }

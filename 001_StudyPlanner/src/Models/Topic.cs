@@ -2,8 +2,8 @@ using StudyPlanner.Utils.Converters;
 using System.Xml.Serialization;
 using static StudyPlanner.DifficultyLevels.Levels;
 using StudyPlanner.Services;
+using StudyPlanner.ViewModels;
 using FluentValidation;
-using StudyPlanner.Resources.Strings;
 using Xamarin.Forms;
 using SQLite;
 using SQLiteNetExtensions.Attributes;
@@ -16,7 +16,7 @@ namespace StudyPlanner.Models
     /// Stored in the SQLite table tb_Topic; renaming the table detaches rows already saved.
     /// </summary>
     [Table("tb_Topic")]
-    public class Topic : PropertyChangedHelper
+    public class Topic : Bindable
     {
         //Topic attributes
 

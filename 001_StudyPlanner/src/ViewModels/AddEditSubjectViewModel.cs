@@ -5,6 +5,7 @@ using System.Linq;
 using Xamarin.Forms;
 using StudyPlanner.Models;
 using StudyPlanner.Models.Entities;
+using Subject = StudyPlanner.Models.Entities.Subject;
 
 namespace StudyPlanner.ViewModels
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using StudyPlanner.Models;
 using StudyPlanner.Models.Entities;
+using Subject = StudyPlanner.Models.Entities.Subject;
 
 namespace StudyPlanner.ViewModels
 {

@@ -2,7 +2,6 @@ using FluentValidation.Results;
 using StudyPlanner.Models.Entities;
 using StudyPlanner.Models.Validators;
 using StudyPlanner.Services;
-using StudyPlanner.Views.Shared;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -31,7 +31,7 @@ namespace StudyPlanner.Views
         {
             // Stopping first keeps the clock from counting while the session is being edited.
             await viewModel.StopTimer();
-            await Navigation.PushModalAsync(new NavigationPage(new EditBeginStudyPeriod(viewModel.Session, isEdit: true)));
+            await Navigation.PushModalAsync(new NavigationPage(new EditBeginStudyPeriod(viewModel.Session, showTimeStudied: true)));
         }
 
         public async void Cancel(object sender, EventArgs args)

@@ -2,8 +2,6 @@ using System;
 using StudyPlanner.ViewModels;
 using Xamarin.Forms;
 using System.Threading.Tasks;
-using StudyPlanner.Model;
-using FluentDateTime;
 using StudyPlanner.Views.GobalBanner;
 
 namespace StudyPlanner.Views

@@ -166,7 +166,7 @@ namespace StudyPlanner.Views
         };
         // The theme colours come from application resources rather than fixed values, unlike the
         // other labels.
-        timerIcon.SetAppTheme(
+        timerIcon.SetOnAppTheme(
           Label.TextColorProperty,
           Application.Current.Resources["ColorActionLight"],
           Application.Current.Resources["ColorActionDark"]);

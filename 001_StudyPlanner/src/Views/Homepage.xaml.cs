@@ -26,6 +26,11 @@ namespace StudyPlanner.Views
         private PlanGenerater planGenerater;
 
         /// <summary>
+        /// The row template of today's sessions, made by LoadDataTemplate.
+        /// </summary>
+        private DataTemplate DataTemplate;
+
+        /// <summary>
         /// True until the first OnAppearing, so the plan-hash check is skipped on the first
         /// appearance, when the constructor's own Refresh is still loading data.
         /// </summary>
@@ -39,6 +44,9 @@ namespace StudyPlanner.Views
             planGenerater = new PlanGenerater();
             firstLoad = true;
             InitializeComponent();
+            LoadDataTemplate();
+            ListViewMenu.ItemTemplate = DataTemplate;
+            ListViewMenu.GroupHeaderTemplate = CreateTodayTemplate();
 
             BindingContext = viewModel = new HomepageViewModel();
 
@@ -106,10 +114,14 @@ namespace StudyPlanner.Views
             );
 
             // The constructor cannot await, so the first load is queued on the main thread and the
-            // page can show before the data arrives.
+            // page can show before the data arrives. Missed sessions are pointed out once a start.
             Device.InvokeOnMainThreadAsync(async () =>
             {
                 await viewModel.Refresh();
+                if (viewModel.HasMissedSessions)
+                {
+                    await PopupNavigation.Instance.PushAsync(new StudyReminderModal());
+                }
             });
         }
 
@@ -166,6 +178,7 @@ namespace StudyPlanner.Views
                     if (Preferences.Get(Constants.DETECTED_MYEXAMS, true))
                     {
                         Preferences.Set(Constants.DETECTED_MYEXAMS, false);
+                        await PopupNavigation.Instance.PushAsync(new FirstInstanceModal(true));
                     }
                 }
                 else
@@ -173,6 +186,7 @@ namespace StudyPlanner.Views
                     if (Preferences.Get(Constants.NOT_DETECTED_MYEXAMS, true))
                     {
                         Preferences.Set(Constants.NOT_DETECTED_MYEXAMS, false);
+                        await PopupNavigation.Instance.PushAsync(new FirstInstanceModal(false));
                     }
                 }
 

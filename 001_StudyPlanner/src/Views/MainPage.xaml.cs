@@ -1,4 +1,6 @@
+using StudyPlanner.Models;
 using StudyPlanner.Models.Entities;
+using Subject = StudyPlanner.Models.Entities.Subject;
 using StudyPlanner.Services;
 using System;
 using System.Collections.Generic;
@@ -8,7 +10,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using System.Linq;
-using StudyPlanner.Util;
 
 namespace StudyPlanner.Views
 {
@@ -63,16 +64,16 @@ namespace StudyPlanner.Views
                     case (int)MenuItemType.Resources:  // Student Resources
                         MenuPages.Add(id, new NavigationPage(new Views.Resources()));
                         break;
-                    case (int)MenuItemType.ExamSessions:  // History
+                    case (int)MenuItemType.History:  // History
                         MenuPages.Add(id, new NavigationPage(new Views.History()));
                         break;
-                    case (int)MenuItemType.TimePlan:  // Export
+                    case (int)MenuItemType.Export:  // Export
                         MenuPages.Add(id, new NavigationPage(new Views.Export()));
                         break;
-                    case (int)MenuItemType.MyDay:  // My Plan
+                    case (int)MenuItemType.MyPlan:  // My Plan
                         MenuPages.Add(id, new NavigationPage(new Views.MyPlan()));
                         break;
-                    case (int)MenuItemType.Progress:  // My Progress
+                    case (int)MenuItemType.MyProgress:  // My Progress
                         MenuPages.Add(id, new NavigationPage(new Views.MyProgress()));
                         break;
                 }
@@ -106,7 +107,7 @@ namespace StudyPlanner.Views
                         MessagingCenter.Send<ContentPage>(page, Events.REFRESH);
                     }
                 }
-                else if (((int)MenuItemType.Priorities) == id)  // Priorities
+                else if (((int)MenuItemType.Priority) == id)  // Priorities
                 {
                     if (DeviceInfo.Platform == DevicePlatform.iOS) { IsGestureEnabled =false; }
                     Detail = MenuPages[1];
@@ -184,7 +185,7 @@ namespace StudyPlanner.Views
                         await Detail.Navigation.PushAsync(p);
                     }
                 }
-                else if (((int)MenuItemType.Overview) == id)  // Overview
+                else if (((int)MenuItemType.Home) == id)  // Overview
                 {
                     Detail = MenuPages[1];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);

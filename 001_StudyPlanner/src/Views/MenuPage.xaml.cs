@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using StudyPlanner.Services;
-using StudyPlanner.Themed_Components;
 using StudyPlanner.Utils;
 
 using Xamarin.Essentials;

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using Xamarin.Forms;
 using StudyPlanner.Services;
 using StudyPlanner.ViewModels;
-using StudyPlanner.Validators;
 using StudyPlanner.Utils;
-using StudyPlanner.Models.MyPlanModel;
 using Xamarin.Forms.PlatformConfiguration;
 using System.Threading.Tasks;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Extended;
 using StudyPlanner.Models;
-using StudyPlanner.Models.QLearningModel;
 using StudyPlanner.Utils.Selectors;
 
 namespace StudyPlanner.Views
@@ -21,18 +18,13 @@ namespace StudyPlanner.Views
         private Grid root;
         private Xamarin.Forms.ListView FutureDates;
 
-        public MyPlan()
-        {
-            InitializeComponent();
-        }
-
         /// <summary>
         /// Builds the whole page in code. The selector gives exam-day rows the examDay template and
         /// all other rows normalDay.
         /// </summary>
         private void InitializeComponent()
         {
-            var normalDay = new DataTemplate(LoadNormalDayTemplate);
+            var normalDay = new DataTemplate(LoadDataTemplate);
             var examDay = new DataTemplate(LoadExamDayTemplate);
             var examDayTemplateSelector = new ExamDaySelector
             {
@@ -247,7 +239,7 @@ namespace StudyPlanner.Views
             header.Children.Add(nothingTodayLabel);
 
             FutureDates.Header = header;
-            FutureDates.GroupHeaderTemplate = new DataTemplate(LoadGroupHeaderTemplate);
+            FutureDates.GroupHeaderTemplate = HeadingTemplate;
 
             root.Children.Add(FutureDates);
 
@@ -357,103 +349,6 @@ namespace StudyPlanner.Views
         private static Color GetColor(string key)
         {
             return (Color)Xamarin.Forms.Application.Current.Resources[key];
-        }
-
-        protected override void OnAppearing()
-        {
-            base.OnAppearing();
-            Title = AppSettings.Instance.GetSetting("Program");
-        }
-
-        /// <summary>
-        /// Runs on every BindingContext assignment, including those made in SaveClicked and
-        /// RemoveSessionClicked.
-        /// </summary>
-        protected async override void OnBindingContextChanged()
-        {
-            await PopulateViewModel();
-        }
-
-        public Task PopulateViewModel()
-        {
-            return new Task(() => { });
-        }
-
-        protected async void SessionSelected(object sender, SelectedItemChangedEventArgs e)
-        {
-           
-        }
-
-        public async void EditClicked(object sender, EventArgs e)
-        {
-            await UpdateEditMode(true);
-        }
-
-        public async void CancelClicked(object sender, EventArgs e)
-        {
-            // Declining keeps edit mode on. Confirming leaves it without calling SaveChanges.
-            bool answer = await DisplayAlert("Cancel", "Are you sure you want to cancel editing?", "Yes", "No");
-            if (answer)
-            {
-                await UpdateEditMode(false);
-            }
-        }
-
-        public async void SaveClicked(object sender, EventArgs e)
-        {
-            bool answer = await DisplayAlert("Save", "Are you sure you want to save your changes?", "Yes", "No");
-
-            if (!answer) return;
-
-            BindingContext = await _vm.SaveChanges(); //We want the FutureDates to be updated with the saved changes.
-            await UpdateEditMode(false);
-        }
-
-        public async void RemoveSessionClicked(object sender, EventArgs e)
-        {
-            // The button's BindingContext is the row's item. The "as" cast yields null if it is
-            // not a Session.
-            Session target = ((Button)sender).BindingContext as Session;
-
-            bool answer = await DisplayAlert("Remove Session", "Are you sure you want to remove this session?", "Yes", "No");
-            if (answer)
-            {
-                await _vm.Crud.Delete(target);
-                // Reassigning BindingContext fires OnBindingContextChanged, which repopulates the
-                // page.
-                BindingContext = _vm; //Repopulate viewmodel.
-                // Stay in edit mode after a removal so the student can keep editing.
-                await UpdateEditMode(true);
-            }
-        }
-
-        private bool _gotSessions = false;
-
-        public async Task UpdateEditMode(bool editMode)
-        {
-            // IsBusy drives the infinite scroll's IsLoadingMore. Clearing it before switching
-            // modes keeps a pending load from blocking further paging.
-            _vm.IsLoadingMore = false;
-            _vm.IsBusy = false;
-
-            _gotSessions = false;
-
-            if (editMode == true)
-            {
-                _vm.SetEditMode(true); //Load Entire Plan for editting
-            }
-            else
-            {
-                _vm.SetEditMode(false); //Reset edit mode to only load future dates for infinite list view
-            }
-        }
-
-        public async void Export(object sender, EventArgs e)
-        {
-        }
-
-        async void fabClick(object sender, EventArgs e)
-        {
         }
     }
 }

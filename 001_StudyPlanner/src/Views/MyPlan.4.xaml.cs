@@ -64,7 +64,7 @@ namespace StudyPlanner.Views
             // The handler is attached once per template, so every row created from this template
             // shares the same root click handler and tells rows apart only by the command
             // parameter bound below.
-            detailDeleteButton.Clicked += root.itemDeleteClick;
+            detailDeleteButton.Clicked += itemDeleteClick;
             // Binding "." passes the row's own data object as the parameter, which is what lets
             // one shared handler know which item to delete.
             detailDeleteButton
@@ -78,7 +78,7 @@ namespace StudyPlanner.Views
             detailDeleteButton.SetBinding(VisualElement.IsVisibleProperty,
                 new Binding("BindingContext.IsEditModeOn",
                 BindingMode.OneWay,
-                source: root
+                source: this
                 )
             );
             detailGrid.Children.Add(detailDeleteButton);

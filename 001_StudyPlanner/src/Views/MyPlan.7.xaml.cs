@@ -8,7 +8,7 @@ namespace StudyPlanner.Views
 		/// Builds one plan-list row: two equal star columns, entry name left and its subject's name
 		/// right, both bound against the row's binding context.
 		/// </summary>
-		private object LoadDataTemplate()
+		private object LoadExamRowTemplate()
 		{
 			var __rootGrid = new Grid
 			{
@@ -46,6 +46,42 @@ namespace StudyPlanner.Views
 			__rootGrid.Children.Add(__label2);
 
 			return __rootGrid;
+		}
+
+		/// <summary>
+		/// The row of a session on a day that holds exams: the normal-day row with a notice under
+		/// it that lists that day's exams and their subjects.
+		/// </summary>
+		private object LoadExamDayTemplate()
+		{
+			var cell = (ViewCell)LoadDataTemplate();
+
+			var examRows = new StackLayout();
+			examRows.SetBinding(BindableLayout.ItemsSourceProperty, "ExamDayExams");
+			BindableLayout.SetItemTemplate(examRows, new DataTemplate(LoadExamRowTemplate));
+
+			var notice = new StackLayout
+			{
+				Children =
+				{
+					new Label { Text = "Note: You have exams scheduled on this day.", TextColor = Color.White, FontFamily = GetStaticResource("Gotham-Medium"), FontSize = 14d },
+					new Grid
+					{
+						ColumnDefinitions = { new ColumnDefinition { Width = GridLength.Star }, new ColumnDefinition { Width = GridLength.Star } },
+						Children =
+						{
+							{ new Label { Text = "Exam", TextColor = Color.White, FontFamily = GetStaticResource("Gotham-Medium") }, 0, 0 },
+							{ new Label { Text = "Subject", TextColor = Color.White, FontFamily = GetStaticResource("Gotham-Medium") }, 1, 0 }
+						}
+					},
+					examRows,
+					new Label { Text = "Warning! ELNORIO exams may have been re-scheduled, please check the ELNORIO website for the latest dates and times.", TextColor = Color.White, FontFamily = GetStaticResource("Gotham-Light"), FontSize = 14d }
+				}
+			};
+			var frame = new Frame { Margin = new Thickness(16, 0, 16, 16), Padding = new Thickness(16), Content = notice };
+			frame.SetDynamicResource(VisualElement.StyleProperty, "ListLabelPill");
+			((StackLayout)cell.View).Children.Add(frame);
+			return cell;
 		}
 
 		/// <summary>

@@ -5,10 +5,11 @@ namespace StudyPlanner.Views
 {
     public partial class MyPlan : ContentPage
     {
-        public MyPlan()
+        /// <summary>
+        /// Adds the list styles to the page resources that InitializeComponent made.
+        /// </summary>
+        void LoadListStyles()
         {
-            InitializeComponent();
-            BindingContext = new MyPlanPageVM();
             // The list styles are built in code, after InitializeComponent, so they can take
             // platform and theme values. The theme is read once, so these colours do not follow a
             // later light/dark switch while the page exists.

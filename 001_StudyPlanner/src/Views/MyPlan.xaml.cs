@@ -26,6 +26,7 @@ namespace StudyPlanner.Views
             deleteList = new HashSet<object>();
             firstLoad = true;
             InitializeComponent();
+            LoadListStyles();
             NavigationPage.SetHasBackButton(this, false);
             NavigationPage.SetHasNavigationBar(this, true);
 
@@ -33,10 +34,7 @@ namespace StudyPlanner.Views
             // while a plan is generated elsewhere.
             MessagingCenter.Subscribe<PlanGenerater>(this, Events.GENERATOR_STARTED, GeneratorStarted);
             MessagingCenter.Subscribe<PlanGenerater>(this, Events.GENERATOR_FINISHED, GeneratorFinished);
-            MessagingCenter.Subscribe<ContentPage>(this, Events.REFRESH, (page) =>
-            {
-                viewModel.Refresh();
-            });
+            MessagingCenter.Subscribe<ContentPage>(this, Events.REFRESH, RefreshPlan);
 
             BindingContext = viewModel = new MyPlanViewModel();
             viewModel.Refresh();

@@ -3,11 +3,8 @@ using Xamarin.Forms.Xaml;
 
 namespace StudyPlanner.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyProgress : ContentPage
     {
-        public MyProgress() => InitializeComponent();
-
         private sealed class ProgressItemTemplate
         {
             private static object Resource(string key)

@@ -1,52 +1,12 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using StudyPlanner.Enums;
-using StudyPlanner.Helpers;
 using StudyPlanner.Services;
-using StudyPlanner.Resources;
 using StudyPlanner.ViewModels;
 
 namespace StudyPlanner.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyProgress : ContentPage
     {
-        public MyProgress()
-        {
-            InitializeComponent();
-            BindingContext = new AssignmentsViewModel();
-
-            Appfastassigments.ItemSelected += (sender, e) =>
-            {
-                var selectedAssignment = (Assignment)e.SelectedItem;
-                Navigation.PushModalAsync(new AssignmentDetailsPage(selectedAssignment), true);
-                // PreviousPage is reset to 0 after opening the details page, and this constructor
-                // does the same.
-                CrossSimpleSettings.Current.AddOrUpdateValue(SettingsKey.PreviousPage, 0);
-            };
-        }
-
-        public MyProgress(Category category)
-        {
-            InitializeComponent();
-
-            // With no category, the page keeps no BindingContext and no selection handler, so the
-            // list stays empty and taps do nothing.
-            if (category == null)
-            {
-                return;
-            }
-
-            BindingContext = new AssignmentsViewModel(category);
-
-            Appfastassigments.ItemSelected += (sender, e) =>
-            {
-                var selectedAssignment = (Assignment)e.SelectedItem;
-                Navigation.PushModalAsync(new AssignmentDetailsPage(selectedAssignment), true);
-                CrossSimpleSettings.Current.AddOrUpdateValue(SettingsKey.PreviousPage, 0);
-            };
-        }
-
         private ViewCell CreateProgressCell()
         {
             var subjectLabel = new Label

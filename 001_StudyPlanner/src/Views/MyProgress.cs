@@ -3,8 +3,10 @@ using Xamarin.Forms.Xaml;
 
 namespace StudyPlanner.Views {
 
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MyProgress : ContentPage {
+        private BoxView WeeklyTab, MonthlyTab, TotalTab;
+        private ListView WeeklyView, MonthlyView, TotalView;
+
 
         private void InitializeComponent() {
             var titleGrid = new Grid();
@@ -60,21 +62,21 @@ namespace StudyPlanner.Views {
             WeeklyView.IsVisible = true;
             WeeklyView.SetBinding(ListView.ItemsSourceProperty, "Weekly");
             WeeklyView.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            WeeklyView.ItemTemplate = new DataTemplate(() => new DateHeader());
+            WeeklyView.ItemTemplate = new DataTemplate(CreateProgressCell);
             contentGrid.Children.Add(WeeklyView);
 
             MonthlyView = new ListView();
             Grid.SetRow(MonthlyView, 1);
             MonthlyView.SetBinding(ListView.ItemsSourceProperty, "Monthly");
             MonthlyView.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            MonthlyView.ItemTemplate = new DataTemplate(() => new DateHeader());
+            MonthlyView.ItemTemplate = new DataTemplate(CreateProgressCell);
             contentGrid.Children.Add(MonthlyView);
 
             TotalView = new ListView();
             Grid.SetRow(TotalView, 1);
             TotalView.SetBinding(ListView.ItemsSourceProperty, "Total");
             TotalView.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            TotalView.ItemTemplate = new DataTemplate(() => new DateHeader());
+            TotalView.ItemTemplate = new DataTemplate(CreateProgressCell);
             contentGrid.Children.Add(TotalView);
 
             Content = contentGrid;

@@ -1,12 +1,8 @@
 using Xamarin.Forms;
 using StudyPlanner.Models;
-using StudyPlanner.Database;
 using CollectionView = Xamarin.Forms.CollectionView;
-using StudyPlanner.Services.LocalNotifications;
-using StudyPlanner.Interfaces;
 using StudyPlanner.Services;
 using Microsoft.AppCenter.Crashes;
-using StudyPlanner.Services.Events;
 
 namespace StudyPlanner.Views
 {

@@ -4,7 +4,7 @@ namespace StudyPlanner.Views
 {
     public partial class Step1Subjects : ContentPage
     {
-        private sealed partial class cj
+        private sealed partial class SubjectItemTemplate
         {
             /// <summary>
             /// Builds one list cell. The cell has a name pill in row 0 and a two-by-two detail grid

@@ -1,5 +1,5 @@
+using StudyPlanner.Models;
 using StudyPlanner.ViewModels;
-using StudyPlanner.Views.SubjectTemplates;
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -16,6 +16,16 @@ namespace StudyPlanner.Views
         private Grid Diagram;
         private Grid root;
         private ListView ListViewMenu;
+        private Step2ViewModel viewModel;
+        private static Step2Priority current;
+
+        /// <summary>
+        /// The one priorities page of the app, shared by the menu, the home page and the other
+        /// steps.
+        /// </summary>
+        public static Step2Priority Current => current ?? (current = new Step2Priority());
+
+        private MainPage RootPage => Application.Current.MainPage as MainPage;
 
 		public Step2Priority()
 		{
@@ -25,7 +35,34 @@ namespace StudyPlanner.Views
             // This replaces the theme-aware background set in InitializeComponent with one fixed
             // color for both themes.
             BackgroundColor = Xamarin.Forms.Color.FromHex("#F7F7F7");
+            BindingContext = viewModel = new Step2ViewModel();
+            MessagingCenter.Subscribe<ContentPage>(this, Events.REFRESH, async (page) => await viewModel.Refresh(this));
+            Device.InvokeOnMainThreadAsync(() => viewModel.Refresh(this));
 		}
+
+        object LoadSubjectTemplate() => new cq { root = this }.LoadDataTemplate();
+
+        private sealed partial class cq
+        {
+            internal Step2Priority root;
+        }
+
+        /// <summary>
+        /// Stores the subject's priority once the slider is released.
+        /// </summary>
+        async void SaveSlider(object sender, EventArgs e)
+        {
+            await viewModel.DataStore.Update((Models.Entities.Subject)((Slider)sender).BindingContext);
+            MessagingCenter.Send<ContentPage>(this, Events.REFRESH);
+        }
+
+        /// <summary>
+        /// Keeps the priority a whole number while the slider moves.
+        /// </summary>
+        void SliderChanged(object sender, ValueChangedEventArgs e)
+        {
+            ((Slider)sender).Value = Math.Round(e.NewValue);
+        }
 
         void InitializeComponent()
         {
@@ -304,14 +341,14 @@ namespace StudyPlanner.Views
         
         }
 
-        void Previous(object sender, EventArgs e)
+        async void Previous(object sender, EventArgs e)
         {
-
+            await RootPage.NavigateFromMenu((int)MenuItemType.Subjects);
         }
 
-        void Next(object sender, EventArgs e)
+        async void Next(object sender, EventArgs e)
         {
-          
+            await RootPage.NavigateFromMenu((int)MenuItemType.Availability);
         }
 
         #endregion

@@ -1,6 +1,4 @@
 using Microsoft.AppCenter.Analytics;
-using StudyPlanner.Utils.Constants;
-using StudyPlanner.Utils.HelperClasses;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

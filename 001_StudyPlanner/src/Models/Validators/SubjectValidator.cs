@@ -6,7 +6,7 @@ namespace StudyPlanner.Models.Validators
     /// <summary>
     /// Validates a subject and each of its exams.
     /// </summary>
-    public class SubjectValidator : AbstractValidator<Subject>
+    public class SubjectValidator : AbstractValidator<Entities.Subject>
     {
         public SubjectValidator()
         {

@@ -18,7 +18,7 @@ namespace StudyPlanner.Utils.Helpers
         /// <param name="start">Date to start check from</param>
         /// <param name="end">Date to end check at</param>
         /// <returns>List of exams between the two dates</returns>
-        public async Task<List<Models.Exam>> GetExamsBetween(DateTime start, DateTime end)
+        public async Task<List<Models.Entities.Exam>> GetExamsBetween(DateTime start, DateTime end)
         {
             // The start is clamped to now: a start in the past is replaced by the current UTC
             // time, so earlier exams are never returned. The end date is passed on unchanged.
@@ -35,7 +35,7 @@ namespace StudyPlanner.Utils.Helpers
         /// Gets the next exam in a students diary
         /// </summary>
         /// <returns>Next exam in diary</returns>
-        public async Task<Models.Exam> GetNextExam()
+        public async Task<Models.Entities.Exam> GetNextExam()
         {
             // Uses UTC now, matching the UTC start used by GetExamsBetween.
             var start = DateTime.UtcNow;

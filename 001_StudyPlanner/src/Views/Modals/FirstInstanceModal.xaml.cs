@@ -2,7 +2,6 @@ using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using StudyPlanner.Helpers;
 using StudyPlanner.Services;
 using System;
 using Xamarin.Forms;

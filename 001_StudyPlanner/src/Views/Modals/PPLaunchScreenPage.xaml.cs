@@ -10,7 +10,6 @@ using Xamarin.Forms.Xaml;
 
 namespace StudyPlanner.Views.Modals
 {
-    [XamlFilePath("Views/Modals/PPLaunchScreenPage.xaml")]
     public partial class PPLaunchScreenPage : PopupPage
     {
         private OfflineWebViewViewModel viewModel;

@@ -3,8 +3,7 @@ using Rg.Plugins.Popup.Animations;
 using Rg.Plugins.Popup.Enums;
 using Rg.Plugins.Popup.Pages;
 using Rg.Plugins.Popup.Services;
-using StudyPlanner.Helpers;
-using StudyPlanner.Views.Home;
+using StudyPlanner.Models;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -30,7 +29,7 @@ namespace StudyPlanner.Views.Modals
                 // Pop without animation first, so the history screen opens with no popup left on
                 // top of it.
                 await PopupNavigation.Instance.PopAsync(false);
-                await RootPage.NavigateFromMenu((int)HomeMenuItem.History);
+                await RootPage.NavigateFromMenu((int)MenuItemType.History);
             });
         }
 

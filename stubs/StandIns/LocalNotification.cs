@@ -1,9 +1,13 @@
 // Stand-in for Plugin.LocalNotification (the device's notifications); no registry here serves it.
-// Keeps the pending notifications; the host lists them and taps one, which raises NotificationTapped.
+// Keeps the pending notifications in the data folder, as the device keeps them across restarts;
+// the host lists them and taps one, which raises NotificationTapped.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
+using StandIns;
 
 namespace Plugin.LocalNotification
 {
@@ -32,22 +36,30 @@ namespace Plugin.LocalNotification
     {
         public static NotificationCenter Current { get; } = new NotificationCenter();
 
-        readonly List<NotificationRequest> pending = new List<NotificationRequest>();
+        static string PendingFile => Path.Combine(DeviceData.Folder, "notifications.json");
 
         public event NotificationTappedEventHandler NotificationTapped;
 
-        public IReadOnlyList<NotificationRequest> PendingNotifications => pending;
+        public List<NotificationRequest> PendingNotifications =>
+            File.Exists(PendingFile) ? JsonConvert.DeserializeObject<List<NotificationRequest>>(File.ReadAllText(PendingFile)) : new List<NotificationRequest>();
+
+        static void Keep(List<NotificationRequest> pending) => File.WriteAllText(PendingFile, JsonConvert.SerializeObject(pending, Formatting.Indented));
 
         public Task<bool> Show(NotificationRequest request)
         {
-            Cancel(request.NotificationId);
+            var pending = PendingNotifications;
+            pending.RemoveAll(shown => shown.NotificationId == request.NotificationId);
             pending.Add(request);
+            Keep(pending);
             return Task.FromResult(true);
         }
 
         public bool Cancel(params int[] notificationIdList)
         {
-            return pending.RemoveAll(request => notificationIdList.Contains(request.NotificationId)) > 0;
+            var pending = PendingNotifications;
+            var cancelled = pending.RemoveAll(request => notificationIdList.Contains(request.NotificationId)) > 0;
+            Keep(pending);
+            return cancelled;
         }
 
         /// <summary>
@@ -55,7 +67,7 @@ namespace Plugin.LocalNotification
         /// </summary>
         public void Tap(NotificationRequest request)
         {
-            pending.Remove(request);
+            Cancel(request.NotificationId);
             NotificationTapped?.Invoke(new NotificationEventArgs { Request = request });
         }
     }

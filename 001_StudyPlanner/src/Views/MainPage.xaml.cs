@@ -172,7 +172,7 @@ namespace StudyPlanner.Views
                         }
                     }
                 }
-                else if (((int)MenuItemType.StudySessions) == id)  // Study Sessions
+                else if (((int)MenuItemType.StudySessions) == id || ((int)MenuItemType.Resources) == id)  // Study Sessions, Student Resources
                 {
                     Detail = MenuPages[1];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);

@@ -28,6 +28,30 @@ namespace StudyPlanner.Tests
         }
 
         /// <summary>
+        /// Writes the exams app's data: subject name, then exam name and date pairs.
+        /// </summary>
+        public void MyExams(params (string subject, (string exam, DateTime date)[] exams)[] subjects)
+        {
+            var json = string.Join(",", subjects.Select(s => $"{{\"subjectName\":\"{s.subject}\",\"exams\":[" +
+                string.Join(",", s.exams.Select(e => $"{{\"examName\":\"{e.exam}\",\"date\":\"{e.date:yyyy-MM-dd}\"}}")) + "]}"));
+            File.WriteAllText(Path.Combine(Data, "myexams.json"), "[" + json + "]");
+        }
+
+        /// <summary>
+        /// A plan a person made: Maths (exam in 20 days, priority 80) and English (exam in 10 days,
+        /// priority 40) imported from the exams app, two hours a day in the default week, then
+        /// "Begin Study Plan". Ends on My Plan.
+        /// </summary>
+        public string[] WithPlan()
+        {
+            MyExams(("Maths", new[] { ("Paper 1", DateTime.Today.AddDays(20)) }), ("English", new[] { ("Reading", DateTime.Today.AddDays(10)) }));
+            return FirstStart.Concat(new[] { "menu Subjects", "tap Add subject", "tap Import from MyExams", "answer Ok",
+                "menu Priority", "slide 12 80", "slide 14 40", "menu Availability", "tap add availability" })
+                .Concat(Enumerable.Range(0, 7).Select(day => $"pick {5 + 2 * day} 02hr 00m"))
+                .Concat(new[] { "tap tick icon", "tap Begin Study Plan" }).ToArray();
+        }
+
+        /// <summary>
         /// Starts the app, types the commands, quits, and returns everything the host printed.
         /// </summary>
         public string Run(params string[] commands)

@@ -58,7 +58,7 @@ namespace StudyPlanner.Views
             MessagingCenter.Send(this, Events.AUTODETECT_MY_EXAMS_ON_SUBJECT_PAGE);
         }
 
-        private async void ImportSubjects(AddSubjectsPopup popup)
+        private void ImportSubjects(AddSubjectsPopup popup)
         {
             var importer = DependencyService.Get<ISubjectImporter>();
             if (importer.IsMyExamsInstalledAndReady())
@@ -67,7 +67,9 @@ namespace StudyPlanner.Views
             }
             else
             {
-                await PopupNavigation.Instance.PushAsync(new FirstInstanceModal(false));
+                // The add popup closes itself after sending this message, so the not-installed
+                // popup goes on top once it has.
+                Device.BeginInvokeOnMainThread(async () => await PopupNavigation.Instance.PushAsync(new FirstInstanceModal(false)));
             }
         }
 

@@ -112,11 +112,11 @@ namespace StudyPlanner.Services
         }
 
         /// <summary>
-        /// Exams dated from start to end, in date order.
+        /// Exams dated from start to end, in date order; exam dates are local times.
         /// </summary>
         public Task<List<Exam>> GetExamsBetween(DateTime start, DateTime end)
         {
-            return Database.QueryAsync<Exam>("select * from Exam where ExamDate >= ? and ExamDate <= ? order by ExamDate", start.ToString("s"), end.ToString("s"));
+            return Database.QueryAsync<Exam>("select * from Exam where ExamDate >= ? and ExamDate <= ? order by ExamDate", Local(start), Local(end));
         }
 
         /// <summary>
@@ -124,8 +124,10 @@ namespace StudyPlanner.Services
         /// </summary>
         public async Task<Exam> GetNextExam(DateTime start)
         {
-            return (await Database.QueryAsync<Exam>("select * from Exam where ExamDate >= ? order by ExamDate limit 1", start.ToString("s"))).FirstOrDefault();
+            return (await Database.QueryAsync<Exam>("select * from Exam where ExamDate >= ? order by ExamDate limit 1", Local(start))).FirstOrDefault();
         }
+
+        static string Local(DateTime time) => (time.Kind == DateTimeKind.Utc ? time.ToLocalTime() : time).ToString("s");
 
         public Task<int> CountExamsSessionsFromToday()
         {

@@ -26,8 +26,6 @@ namespace StudyPlanner.Views
 
         async void Save(object sender, System.EventArgs args)
         {
-            MessagingCenter.Send<ContentPage>(this, Events.REFRESH);
-
             var analytics = DependencyService.Get<IEventTracker>();
 
             // The flag that shows the time-studied fields also tells the two entry points apart,
@@ -41,8 +39,10 @@ namespace StudyPlanner.Views
                 analytics.SendEvent(FirebaseEvents.STUDYPLAN_EDITED_FROM_MYPLANPAGE);
             }
 
-            // The dialog closes only after the store call completes.
+            // The dialog closes only after the store call completes, and pages reload what it
+            // stored.
             await viewModel.DataStore.InsertOrReplace(viewModel.Session);
+            MessagingCenter.Send<ContentPage>(this, Events.REFRESH);
             await Navigation.PopModalAsync();
         }
     }

@@ -159,6 +159,7 @@ namespace StudyPlanner.Models.Entities
             SubjectId = session.SubjectId;
             StudyBlockId = session.StudyBlockId;
             SessionDate = session.SessionDate;
+            calendarId = session.calendarId;
             
             // Length is set before studied time so the last recalculation sees both values.
             StudyLength = session.StudyLength;

@@ -253,6 +253,21 @@ namespace StudyPlanner.Tests
             var preset = Assert.IsType<Models.PresetSubject>(new AutoTopicConverterClass().Convert(maths, typeof(object), null, null));
             Assert.Equal(("Maths", "Higher"), (preset.Name, preset.Level));
             Assert.Equal(new[] { "Surds", "Circles" }.Concat(MathsPresetHelper.MathPresets), preset.Presets);
+
+            // A subject's own additional topics are its own: they are combined, not replaced.
+            var physics = new Models.Subject { Name = "Physics", Level = "Higher", SelectedTopics = new[] { "Waves" }, AdditionalTopics = new[] { "Optics" } };
+            preset = Assert.IsType<Models.PresetSubject>(new AutoTopicConverterClass().Convert(physics, typeof(object), null, null));
+            Assert.Equal(new[] { "Waves", "Optics" }, preset.Presets);
+            Assert.Equal(new[] { "Optics" }, physics.AdditionalTopics);
+        }
+
+        [Fact]
+        public void TopicNeedsAName()
+        {
+            var validator = new Models.TopicValidator();
+            Assert.False(validator.Validate(new Models.Topic { Name = null }).IsValid);
+            Assert.False(validator.Validate(new Models.Topic { Name = "" }).IsValid);
+            Assert.True(validator.Validate(new Models.Topic { Name = "Surds" }).IsValid);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
@@ -83,6 +84,21 @@ namespace StudyPlanner.Tests
             Assert.Equal(2, Regex.Matches(mail, "\\[attachment\\] studyplanprogress.html").Count);
             Assert.Equal(2, Regex.Matches(mail, Regex.Escape("<tr><td>English</td><td>30 minutes</td><td>0 minutes </br> 5 hours</td><td>10%</td></tr>")).Count);
             Assert.Equal(2, Regex.Matches(mail, "<tr><td>Maths</td><td>00 minutes</td><td>.+?</td><td>0%</td></tr>").Count);
+        }
+
+        [Fact]
+        public void ExportsWhoseFileCannotBeWrittenSayTheyFailed()
+        {
+            var host = new HostRun();
+            // A folder where each export writes its file, so the write fails.
+            foreach (var file in new[] { "studyplan.html", "studyplanprogress.html" })
+                Directory.CreateDirectory(Path.Combine(host.Data, "cache", file));
+            var steps = WithPlan(host, "menu My Progress", "tap Export study plan", "answer OK", "menu My Plan", "tap Export study plan", "answer OK");
+
+            Assert.Contains("[alert] Export failed: ", steps[1]);
+            Assert.Contains("[alert] Export failed: ", steps[4]);
+            Assert.DoesNotContain("\n!", "\n" + string.Join("\n", steps));
+            Assert.DoesNotContain("[mail]", string.Join("\n", steps));
         }
 
         [Fact]

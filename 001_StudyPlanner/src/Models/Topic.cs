@@ -48,7 +48,7 @@ namespace StudyPlanner.Models
             #region Name Validation
 
             // A null or empty name fails this rule, so a topic must have at least one character.
-            RuleFor(t => t.Name).MinimumLength(1);
+            RuleFor(t => t.Name).NotNull().MinimumLength(1);
 
             #endregion
         }

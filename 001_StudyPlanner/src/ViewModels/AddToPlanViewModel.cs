@@ -31,8 +31,9 @@ namespace StudyPlanner.ViewModels
             set
             {
                 // The subject's preferred length is preselected before the subject itself
-                // notifies. A length that is not in the list leaves no duration selected.
-                SelectedStudyDuration = StudyDuration.Where(x => x.Minutes == value.PreferredSessionLength).FirstOrDefault();
+                // notifies. A length that is not in the list, or no subject, leaves no duration
+                // selected.
+                SelectedStudyDuration = StudyDuration.Where(x => x.Minutes == value?.PreferredSessionLength).FirstOrDefault();
 
                 SetProperty(ref selectedSubject, value);
             }

@@ -146,6 +146,7 @@ namespace StudyPlanner.ViewModels
                     if (StudyBlocks.Count == 0)
                     {
                         HasNoBlocks = true;
+                        EditEnabled = false;
 
                         contentPage.Resources["Step3FinalStep"] = Application.Current.Resources["StepIncomplete"];
 

@@ -32,9 +32,12 @@ namespace StudyPlanner.Views
         //Method to allow the history screen to react to different exam history selections
         private void SessionSelected(object sender, SelectedItemChangedEventArgs args)
         {
-            // SelectedItem is null when the selection is cleared, so examSession can be null when
-            // HistoryItem is built.
+            // SelectedItem is null when the selection is cleared; there is no session to show then.
             ExamSession examSession = args.SelectedItem as ExamSession;
+            if (examSession == null)
+            {
+                return;
+            }
             // Shown modally inside its own NavigationPage so the detail screen gets a navigation
             // bar.
             Navigation.PushModalAsync(new NavigationPage(new HistoryItem(examSession)));

@@ -246,13 +246,14 @@ namespace StudyPlanner.Views
 			// entry only follows the theme again through darkModeMenuToggleCheck.
 			if (tab.Equals("darkmode"))
 			{
-				Application.Current.UserAppTheme = OSAppTheme.Dark;
+				// Stored first: the theme change runs darkModeMenuToggleCheck, which reads it.
 				Application.Current.Properties["theme"] = "dark";
+				Application.Current.UserAppTheme = OSAppTheme.Dark;
 			}
 			if (tab.Equals("lightmode"))
 			{
-				Application.Current.UserAppTheme = OSAppTheme.Light;
 				Application.Current.Properties["theme"] = "light";
+				Application.Current.UserAppTheme = OSAppTheme.Light;
 			}
 		}
 

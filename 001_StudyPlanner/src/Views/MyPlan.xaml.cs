@@ -78,16 +78,23 @@ namespace StudyPlanner.Views
             var file = "studyplan.html";
             var path = System.IO.Path.Combine(Xamarin.Essentials.FileSystem.CacheDirectory, file);
 
-            // The export file has a fixed name in the cache directory, so any previous export is
-            // removed before writing the new one.
-            if (File.Exists(path))
+            try
             {
-                File.Delete(path);
-            }
-            File.WriteAllText(path, text);
+                // The export file has a fixed name in the cache directory, so any previous export is
+                // removed before writing the new one.
+                if (File.Exists(path))
+                {
+                    File.Delete(path);
+                }
+                File.WriteAllText(path, text);
 
-            email.Attachments.Add(new EmailAttachment(path, "text/html"));
-            await Email.ComposeAsync(email);
+                email.Attachments.Add(new EmailAttachment(path, "text/html"));
+                await Email.ComposeAsync(email);
+            }
+            catch (Exception e)
+            {
+                await DisplayAlert("Export failed", e.Message, "OK");
+            }
         }
 
         void EditClicked(object sender, EventArgs args)

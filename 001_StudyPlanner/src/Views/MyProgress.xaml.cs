@@ -85,8 +85,8 @@ namespace StudyPlanner.Views
         }
 
         /// <summary>
-        /// async void because it is an event handler. An exception thrown after an await is not
-        /// returned to the caller.
+        /// async void because it is an event handler, so a failed file write or a device without
+        /// a mail app is reported here in an alert.
         /// </summary>
         async void Export(object sender, EventArgs args)
         {
@@ -105,19 +105,26 @@ namespace StudyPlanner.Views
             // not pile up copies.
             String htmlFileName = "studyplanprogress.html";
             String htmlPath = Path.Combine(FileSystem.CacheDirectory, htmlFileName);
-            // The stale copy is deleted before writing. WriteAllText would overwrite it anyway.
-            if (File.Exists(htmlPath))
+            try
             {
-                File.Delete(htmlPath);
+                // The stale copy is deleted before writing. WriteAllText would overwrite it anyway.
+                if (File.Exists(htmlPath))
+                {
+                    File.Delete(htmlPath);
+                }
+
+                // The file must be fully written before it is attached, since the attachment refers to
+                // the path and not the content.
+                File.WriteAllText(htmlPath, html);
+
+                message.Attachments.Add(new EmailAttachment(htmlPath, "text/html"));
+
+                await Xamarin.Essentials.Email.ComposeAsync(message);
             }
-
-            // The file must be fully written before it is attached, since the attachment refers to
-            // the path and not the content.
-            File.WriteAllText(htmlPath, html);
-
-            message.Attachments.Add(new EmailAttachment(htmlPath, "text/html"));
-
-            await Xamarin.Essentials.Email.ComposeAsync(message);
+            catch (Exception e)
+            {
+                await DisplayAlert("Export failed", e.Message, "OK");
+            }
         }
 
         /// <summary>

@@ -110,8 +110,8 @@ namespace StudyPlanner.Models.Entities
                 var dt = Exams.OrderBy(x => x.ExamDateTime).FirstOrDefault();
                 if (dt != null)
                 {
-                    // The hh format gives 12-hour time with no AM or PM marker.
-                    return dt.ExamDateTime.ToString("hh:mm");
+                    // 24-hour time, so afternoon exams are not read as morning ones.
+                    return dt.ExamDateTime.ToString("HH:mm");
                 }
                 return "";
             }

@@ -15,8 +15,8 @@ namespace StudyPlanner.Models.Queries
         public double Progression
         {
             // Fraction in 0..1, e.g. 1800 studied and 5400 remaining gives 0.25; with both zero
-            // the result is NaN.
-            get { return (double) TimeStudied / (TimeStudied + TimeRemaining); }
+            // the result is 0.
+            get { return TimeStudied + TimeRemaining == 0 ? 0 : (double) TimeStudied / (TimeStudied + TimeRemaining); }
         }
         [Ignore]
         public int ProgressFull

@@ -62,7 +62,7 @@ namespace StudyPlanner.Models.Validators
             var day = arg.StartDateTime;
             // For the default block both dates are the same placeholder, so this runs once, for
             // that single day.
-            while (day <= arg.EndDateTime)
+            while (day.Date <= arg.EndDateTime.Date)
             {
                 var blocksFound = Task.Run(async () => await DataStore.FindStudyBlocksInRange(day.ToString("s"), arg.Id));
                 blocksFound.Wait();

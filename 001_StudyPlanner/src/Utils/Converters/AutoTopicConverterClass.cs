@@ -25,13 +25,12 @@ namespace StudyPlanner.Utils.Converters
             // The bound value must be a Subject; the cast throws for any other type.
             var currentValue = (Models.Subject)value;
 
-            // This overwrites the subject's AdditionalTopics with the shared Additional maths
-            // presets every time the binding converts.
-            currentValue.AdditionalTopics = Utils.Helpers.TopicPresetHelper.Current.MathsPresets["Additional"];
             string level = currentValue.Level;
             string subjectName = currentValue.Name;
 
-            string[] addtionalPresets = currentValue.AdditionalTopics;
+            // A subject's own additional topics are kept; one without any gets the shared
+            // Additional maths presets, and the subject itself is not changed.
+            string[] addtionalPresets = currentValue.AdditionalTopics ?? Utils.Helpers.TopicPresetHelper.Current.MathsPresets["Additional"];
             string[] selectedPresets = currentValue.SelectedTopics;
             // The result holds selected topics first, then additional ones; with 3 selected and 2
             // additional it has 5 entries.

@@ -1,128 +1,167 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using StudyPlanner.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using StudyPlanner.Models;
+using StudyPlanner.Services;
+using Xamarin.Essentials;
+using StudyPlanner.Models.Queries;
+using StudyPlanner.Views.Html;
 
-namespace StudyPlanner.Views {
+namespace StudyPlanner.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class MyProgress : ContentPage
+    {
+        MyProgressViewModel viewModel;
 
-    public partial class MyProgress : ContentPage {
-        private BoxView WeeklyTab, MonthlyTab, TotalTab;
-        private ListView WeeklyView, MonthlyView, TotalView;
+        bool firstLoad = false;
 
+        /// <summary>
+        /// Loads data once here, so the first OnAppearing skips its refresh; later appearances
+        /// refresh again.
+        /// </summary>
+        public MyProgress()
+        {
+            // Must be set before the page can appear, because OnAppearing reads it to skip the
+            // first refresh.
+            this.firstLoad = true;
+            InitializeComponent();
+            this.BindingContext = viewModel = new MyProgressViewModel();
+            NavigationPage.SetHasBackButton(this, false);
+            NavigationPage.SetHasNavigationBar(this, true);
 
-        private void InitializeComponent() {
-            var titleGrid = new Grid();
-            titleGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            titleGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = new GridLength(40) });
+            // The tab strips are 4-unit bars at the bottom of each header. The active tab uses
+            // ColorActionLight and the others ColorSecondaryLight, matching the show* handlers.
+            WeeklyTab.HeightRequest = 4;
+            WeeklyTab.HorizontalOptions = LayoutOptions.FillAndExpand;
+            WeeklyTab.VerticalOptions = LayoutOptions.End;
+            WeeklyTab.BackgroundColor = (Color) App.Current.Resources["ColorActionLight"];
 
-            var heading = new Label {
-                Text = "My Progress",
-                Margin = new Thickness(0),
-                Style = (Style)FindPageResource("NavbarHeading")
-            };
-            Grid.SetColumn(heading, 0);
-            titleGrid.Children.Add(heading);
+            MonthlyTab.HeightRequest = 4;
+            MonthlyTab.HorizontalOptions = LayoutOptions.FillAndExpand;
+            MonthlyTab.VerticalOptions = LayoutOptions.End;
+            MonthlyTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
 
-            var exportButton = new Button {
-                Text = "\uF56E"
-            };
-            Grid.SetColumn(exportButton, 1);
-            Grid.SetRow(exportButton, 0);
-            exportButton.Clicked += Export;
-            AutomationProperties.SetName(exportButton, "Export study plan");
-            exportButton.Style = (Style)FindPageResource("NavBarButton");
-            titleGrid.Children.Add(exportButton);
+            TotalTab.HeightRequest = 4;
+            TotalTab.HorizontalOptions = LayoutOptions.FillAndExpand;
+            TotalTab.VerticalOptions = LayoutOptions.End;
+            TotalTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
 
-            NavigationPage.SetTitleView(this, titleGrid);
-
-            var contentGrid = new Grid();
-            contentGrid.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            contentGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
-            contentGrid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Star });
-
-            var tabGrid = new Grid {
-                ColumnSpacing = 0
-            };
-            Grid.SetRow(tabGrid, 0);
-            tabGrid.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            tabGrid.RowDefinitions.Add(new RowDefinition { Height = new GridLength(44) });
-            tabGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            tabGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-            tabGrid.ColumnDefinitions.Add(new ColumnDefinition { Width = GridLength.Star });
-
-            WeeklyTab = new BoxView();
-            MonthlyTab = new BoxView();
-            TotalTab = new BoxView();
-
-            tabGrid.Children.Add(CreateTab(0, "Weekly", WeeklyTab, showWeekly));
-            tabGrid.Children.Add(CreateTab(1, "Monthly", MonthlyTab, showMonthly));
-            tabGrid.Children.Add(CreateTab(2, "Total", TotalTab, showTotal));
-            contentGrid.Children.Add(tabGrid);
-
-            WeeklyView = new ListView();
-            Grid.SetRow(WeeklyView, 1);
+            // Weekly is the initial tab, so only WeeklyView starts visible. This must stay in step
+            // with the colours set above.
+            WeeklyView.IsGroupingEnabled = false;
             WeeklyView.IsVisible = true;
-            WeeklyView.SetBinding(ListView.ItemsSourceProperty, "Weekly");
-            WeeklyView.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            WeeklyView.ItemTemplate = new DataTemplate(CreateProgressCell);
-            contentGrid.Children.Add(WeeklyView);
+            WeeklyView.HasUnevenRows = true;
+            WeeklyView.SeparatorVisibility = SeparatorVisibility.None;
 
-            MonthlyView = new ListView();
-            Grid.SetRow(MonthlyView, 1);
-            MonthlyView.SetBinding(ListView.ItemsSourceProperty, "Monthly");
-            MonthlyView.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            MonthlyView.ItemTemplate = new DataTemplate(CreateProgressCell);
-            contentGrid.Children.Add(MonthlyView);
+            MonthlyView.IsGroupingEnabled = false;
+            MonthlyView.IsVisible = false;
+            MonthlyView.HasUnevenRows = true;
+            MonthlyView.SeparatorVisibility = SeparatorVisibility.None;
 
-            TotalView = new ListView();
-            Grid.SetRow(TotalView, 1);
-            TotalView.SetBinding(ListView.ItemsSourceProperty, "Total");
-            TotalView.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty, "White", "#222222");
-            TotalView.ItemTemplate = new DataTemplate(CreateProgressCell);
-            contentGrid.Children.Add(TotalView);
+            TotalView.IsGroupingEnabled = false;
+            TotalView.IsVisible = false;
+            TotalView.HasUnevenRows = true;
+            TotalView.SeparatorVisibility = SeparatorVisibility.None;
 
-            Content = contentGrid;
+            // The only load for the first showing; OnAppearing skips it once.
+            viewModel.Refresh();
         }
 
-        /// <summary>
-        /// Builds one cell of the three-column tab strip; the tap handler and the indicator BoxView
-        /// are supplied by the caller, so the same indicator can later be shown or hidden to mark
-        /// the active tab.
-        /// </summary>
-        private StackLayout CreateTab(int column, string text, BoxView indicator, System.EventHandler tapped) {
-            var tab = new StackLayout();
-            Grid.SetColumn(tab, column);
-            tab.SetOnAppTheme<object>(VisualElement.BackgroundColorProperty,
-                FindPageResource("NavigationPrimaryLight"),
-                FindPageResource("NavigationPrimaryDark"));
-
-            var tap = new TapGestureRecognizer {
-                NumberOfTapsRequired = 1
-            };
-            tap.Tapped += tapped;
-            tab.GestureRecognizers.Add(tap);
-
-            var label = new Label {
-                Text = text,
-                VerticalOptions = LayoutOptions.CenterAndExpand,
-                HorizontalOptions = LayoutOptions.CenterAndExpand,
-                FontFamily = (string)FindPageResource("Gotham-Medium"),
-                TextColor = Color.White,
-                FontSize = 14
-            };
-            tab.Children.Add(label);
-            // Indicator goes below the label so it sits along the tab's bottom edge.
-            tab.Children.Add(indicator);
-            return tab;
-        }
-
-        /// <summary>
-        /// Page resources take precedence over application resources; a key found in neither makes
-        /// the application dictionary indexer throw.
-        /// </summary>
-        private object FindPageResource(string key) {
-            if (Resources != null && Resources.TryGetValue(key, out var value)) {
-                return value;
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // The constructor already called Refresh, so the first appearance returns early to
+            // avoid loading twice. Every later appearance reloads.
+            if (this.firstLoad == true)
+            {
+                this.firstLoad = false;
+                return;
             }
-            return Application.Current.Resources[key];
+            viewModel.Refresh();
+        }
+
+        /// <summary>
+        /// async void because it is an event handler, so a failed file write or a device without
+        /// a mail app is reported here in an alert.
+        /// </summary>
+        async void Export(object sender, EventArgs args)
+        {
+            DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.EXPORT_MYPROGRESS_FROM_MYPROGRESS_PAGE);
+            List<MyProgressResult> progress = (await viewModel.DataStore.GetTotalProgress());
+
+            string html = new MyProgressHtml { Model = progress }.GenerateString();
+
+            var message = new EmailMessage
+            {
+                Subject = "Study Progress Export",
+                Body = "I've generated my study progress using the ELNORIO MyStudyPlan app."
+            };
+
+            // Fixed name in the cache directory, so each export replaces the last file and does
+            // not pile up copies.
+            String htmlFileName = "studyplanprogress.html";
+            String htmlPath = Path.Combine(FileSystem.CacheDirectory, htmlFileName);
+            try
+            {
+                // The stale copy is deleted before writing. WriteAllText would overwrite it anyway.
+                if (File.Exists(htmlPath))
+                {
+                    File.Delete(htmlPath);
+                }
+
+                // The file must be fully written before it is attached, since the attachment refers to
+                // the path and not the content.
+                File.WriteAllText(htmlPath, html);
+
+                message.Attachments.Add(new EmailAttachment(htmlPath, "text/html"));
+
+                await Xamarin.Essentials.Email.ComposeAsync(message);
+            }
+            catch (Exception e)
+            {
+                await DisplayAlert("Export failed", e.Message, "OK");
+            }
+        }
+
+        /// <summary>
+        /// Each show* handler sets all three views and all three tab colours, so exactly one tab is
+        /// active whatever state came before.
+        /// </summary>
+        void showWeekly(object sender, EventArgs e)
+        {
+            DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.MYPROGRESS_WEEKLY_PAGE_OPENED);
+            WeeklyView.IsVisible = true;
+            MonthlyView.IsVisible = false;
+            TotalView.IsVisible = false;
+            WeeklyTab.BackgroundColor = (Color) App.Current.Resources["ColorActionLight"];
+            MonthlyTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
+            TotalTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
+        }
+
+        void showMonthly(object sender, EventArgs e)
+        {
+            DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.MYPROGRESS_MONTHLY_PAGE_OPENED);
+            WeeklyView.IsVisible = false;
+            MonthlyView.IsVisible = true;
+            TotalView.IsVisible = false;
+            WeeklyTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
+            MonthlyTab.BackgroundColor = (Color) App.Current.Resources["ColorActionLight"];
+            TotalTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
+        }
+
+        void showTotal(object sender, EventArgs e)
+        {
+            DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.MYPROGRESS_TOTAL_PAGE_OPENED);
+            WeeklyView.IsVisible = false;
+            MonthlyView.IsVisible = false;
+            TotalView.IsVisible = true;
+            WeeklyTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
+            MonthlyTab.BackgroundColor = (Color) App.Current.Resources["ColorSecondaryLight"];
+            TotalTab.BackgroundColor = (Color) App.Current.Resources["ColorActionLight"];
         }
     }
 }

@@ -57,12 +57,10 @@ namespace StudyPlanner.ViewModels
 
         public async Task Refresh()
         {
-            ExamSession session = await DataStore.GetExamSession(Session.Id.Value);
-            Session = session;
+            Session = await DataStore.GetExamSession(Session.Id.Value);
             SetBtnStyle(Session);
 
-            TimeSpan sts = TimeSpan.FromSeconds(Session.StudiedTimeLength);
-            StudyTime = sts.ToString(@"hh\:mm\:ss");
+            StudyTime = TimeSpan.FromSeconds(Session.StudiedTimeLength).ToString(@"hh\:mm\:ss");
         }
 
         /// <summary>
@@ -154,8 +152,7 @@ namespace StudyPlanner.ViewModels
                     break;
                 }
                 Session.StudiedTimeLength = currentRunTimeSecs;
-                TimeSpan ts2 = TimeSpan.FromSeconds(currentRunTimeSecs);
-                StudyTime = ts2.ToString(@"hh\:mm\:ss");
+                StudyTime = TimeSpan.FromSeconds(currentRunTimeSecs).ToString(@"hh\:mm\:ss");
 
             }
             await DataStore.Update(Session);

@@ -21,8 +21,7 @@ namespace StudyPlanner.ViewModels
         /// </summary>
         public async Task Refresh()
         {
-            var session = await DataStore.GetExamSession(Session.Id.Value);
-            Session = session;
+            Session = await DataStore.GetExamSession(Session.Id.Value);
         }
 
 

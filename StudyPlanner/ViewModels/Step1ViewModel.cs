@@ -103,13 +103,12 @@ namespace StudyPlanner.ViewModels
                     var DefaultStudyBlock = await DataStore.GetDefaultStudyBlock();
 
 
-                    var tmpSubjects = await DataStore.GetSubjectsAsync();
-                    Subjects = new ObservableCollection<Subject>(tmpSubjects);
+                    Subjects = new ObservableCollection<Subject>(await DataStore.GetSubjectsAsync());
 
 
                     // Null when no subject has a priority above zero, which keeps the middle step
                     // incomplete.
-                    Subject tmp = Subjects.Where(x => x.Priority > 0).FirstOrDefault();
+                    Subject prioritisedSubject = Subjects.Where(x => x.Priority > 0).FirstOrDefault();
 
 
                     // Sets the final step first; the subject checks below may overwrite it, so
@@ -145,7 +144,7 @@ namespace StudyPlanner.ViewModels
                         HasNoSubjects = false;
                         contentPage.Resources["Step1FirstStep"] = Application.Current.Resources["StepComplete"];
 
-                        if (tmp == null)
+                        if (prioritisedSubject == null)
                         {
                             contentPage.Resources["Step1MiddleStep"] = Application.Current.Resources["StepIncomplete"];
                         }

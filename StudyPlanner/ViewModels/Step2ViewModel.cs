@@ -66,12 +66,10 @@ namespace StudyPlanner.ViewModels
                     var StudyBlocks = await DataStore.GetStudyBlocksAsync();
                     var DefaultStudyBlock = await DataStore.GetDefaultStudyBlock();
 
-                    var tmpSubjects = await DataStore.GetSubjectsAsync();
-                    //Set
-                    Subjects = tmpSubjects;
+                    Subjects = await DataStore.GetSubjectsAsync();
 
-                    //Tmp value to check for any priotities greater than 0
-                    Subject tmp = Subjects.Where(x => x.Priority > 0).FirstOrDefault();
+                    //Any subject with a priority greater than 0
+                    Subject prioritisedSubject = Subjects.Where(x => x.Priority > 0).FirstOrDefault();
 
 
                     // Final step: disabled without a default block, incomplete with no study
@@ -105,7 +103,7 @@ namespace StudyPlanner.ViewModels
                         HasNoSubjects = false;
                         contentPage.Resources["Step2FirstStep"] = Application.Current.Resources["StepComplete"];
 
-                        if (tmp == null)
+                        if (prioritisedSubject == null)
                         {
                             contentPage.Resources["Step2MiddleStep"] = Application.Current.Resources["StepIncomplete"];
                         }

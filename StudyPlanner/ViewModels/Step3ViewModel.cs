@@ -101,16 +101,15 @@ namespace StudyPlanner.ViewModels
             {
                 try
                 {
-                    var tmp = await DataStore.GetStudyBlocksAsync();
-                    StudyBlocks = new ObservableCollection<StudyBlock>(tmp);
+                    StudyBlocks = new ObservableCollection<StudyBlock>(await DataStore.GetStudyBlocksAsync());
 
 
-                    var tmpSubjects = await DataStore.GetSubjectsAsync();
+                    var subjects = await DataStore.GetSubjectsAsync();
                     // Null when no subject has a priority above zero.
-                    Subject tmp2 = tmpSubjects.Where(x => x.Priority > 0).FirstOrDefault();
+                    Subject prioritisedSubject = subjects.Where(x => x.Priority > 0).FirstOrDefault();
 
                     //Check the button is visible
-                    if (tmpSubjects.Count > 0 && StudyBlocks.Count > 0 && tmp2 != null)
+                    if (subjects.Count > 0 && StudyBlocks.Count > 0 && prioritisedSubject != null)
                     {
                         ShowContinue = true;
                     }
@@ -121,7 +120,7 @@ namespace StudyPlanner.ViewModels
 
 
 
-                    if (tmpSubjects.Count == 0)
+                    if (subjects.Count == 0)
                     {
                         contentPage.Resources["Step3FirstStep"] = Application.Current.Resources["StepIncomplete"];
                         // Without subjects the priorities step is locked, shown as disabled.
@@ -130,7 +129,7 @@ namespace StudyPlanner.ViewModels
                     else
                     {
                         contentPage.Resources["Step3FirstStep"] = Application.Current.Resources["StepComplete"];
-                        if (tmp2 == null)
+                        if (prioritisedSubject == null)
                         {
                             contentPage.Resources["Step3MiddleStep"] = Application.Current.Resources["StepIncomplete"];
                         }

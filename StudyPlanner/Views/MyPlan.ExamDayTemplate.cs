@@ -10,7 +10,7 @@ namespace StudyPlanner.Views
 		/// </summary>
 		private object LoadExamRowTemplate()
 		{
-			var __rootGrid = new Grid
+			var rowGrid = new Grid
 			{
 				Padding = new Thickness(0, 10, 0, 0),
 				RowSpacing = 0d,
@@ -22,30 +22,30 @@ namespace StudyPlanner.Views
 				},
 			};
 
-			var __label1 = new Label
+			var examLabel = new Label
 			{
 				TextColor = Color.White,
 				FontFamily = GetStaticResource("Gotham-Light"),
 				FontSize = 14d,
 				LineHeight = 1d,
 			};
-			Grid.SetColumn(__label1, 0);
-			__label1.SetBinding(Label.TextProperty, "Name");
-			__rootGrid.Children.Add(__label1);
+			Grid.SetColumn(examLabel, 0);
+			examLabel.SetBinding(Label.TextProperty, "Name");
+			rowGrid.Children.Add(examLabel);
 
-			var __label2 = new Label
+			var subjectLabel = new Label
 			{
 				TextColor = Color.White,
 				FontFamily = GetStaticResource("Gotham-Light"),
 				FontSize = 14d,
 				LineHeight = 1d,
 			};
-			Grid.SetColumn(__label2, 1);
+			Grid.SetColumn(subjectLabel, 1);
 			// A row whose Subject is null leaves this label empty rather than failing.
-			__label2.SetBinding(Label.TextProperty, "Subject.Name");
-			__rootGrid.Children.Add(__label2);
+			subjectLabel.SetBinding(Label.TextProperty, "Subject.Name");
+			rowGrid.Children.Add(subjectLabel);
 
-			return __rootGrid;
+			return rowGrid;
 		}
 
 		/// <summary>

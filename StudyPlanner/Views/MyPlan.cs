@@ -51,22 +51,22 @@ namespace StudyPlanner.Views
         async void Export(object sender, EventArgs args)
         {
             DependencyService.Get<IEventTracker>(DependencyFetchTarget.GlobalInstance).SendEvent(FirebaseEvents.EXPORT_STUDYPLAN_FROM_MYPLAN_PAGE);
-            List<ExamSessionGrouping> tmp = new List<ExamSessionGrouping>();
+            List<ExamSessionGrouping> groupings = new List<ExamSessionGrouping>();
             // Sessions are grouped by their date string, in the order the store returns them. Each
             // group becomes one heading in the HTML.
             var groups = (await viewModel.DataStore.GetExamSessions(true)).GroupBy(x => x.SessionDateStr);
             foreach (var group in groups)
             {
                 ExamSessionGrouping grouping = new ExamSessionGrouping { Heading = group.Key };
-                foreach (var book in group)
+                foreach (var session in group)
                 {
-                    grouping.Sessions.Add(book);
+                    grouping.Sessions.Add(session);
                 }
-                tmp.Add(grouping);
+                groupings.Add(grouping);
             }
 
             MyPlanHtml html = new MyPlanHtml();
-            html.Model = tmp;
+            html.Model = groupings;
             String text = html.GenerateString();
 
             Xamarin.Essentials.EmailMessage email = new Xamarin.Essentials.EmailMessage

@@ -23,20 +23,20 @@ namespace StudyPlanner.Views
 
             if (Application.Current.RequestedTheme == OSAppTheme.Dark)
             {
-                var test = new PrivacyPolicyDark();
+                var policyHtml = new PrivacyPolicyDark();
 
                 webView.Navigating += OnNavigating;
 
-                viewModel = new OfflineWebViewViewModel(test.GenerateString());
+                viewModel = new OfflineWebViewViewModel(policyHtml.GenerateString());
                 BindingContext = viewModel;
             }
             else
             {
-                var test = new PrivacyPolicy();
+                var policyHtml = new PrivacyPolicy();
 
                 webView.Navigating += OnNavigating;
 
-                viewModel = new OfflineWebViewViewModel(test.GenerateString());
+                viewModel = new OfflineWebViewViewModel(policyHtml.GenerateString());
                 BindingContext = viewModel;
             }
         }

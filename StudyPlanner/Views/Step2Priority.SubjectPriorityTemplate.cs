@@ -3,7 +3,7 @@ using Xamarin.Forms.Internals;
 
 namespace StudyPlanner.Views {
     public partial class Step2Priority : ContentPage {
-        private sealed partial class cq {
+        private sealed partial class SubjectPriorityTemplate {
             /// <summary>
             /// Builds one list cell per item; all bindings resolve against the item bound as the
             /// cell's BindingContext, so the item must expose Name, Level, Priority, HeadingStyle

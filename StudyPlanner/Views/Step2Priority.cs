@@ -40,9 +40,9 @@ namespace StudyPlanner.Views
             Device.InvokeOnMainThreadAsync(() => viewModel.Refresh(this));
 		}
 
-        object LoadSubjectTemplate() => new cq { root = this }.LoadDataTemplate();
+        object LoadSubjectTemplate() => new SubjectPriorityTemplate { root = this }.LoadDataTemplate();
 
-        private sealed partial class cq
+        private sealed partial class SubjectPriorityTemplate
         {
             internal Step2Priority root;
         }

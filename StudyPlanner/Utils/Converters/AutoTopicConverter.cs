@@ -25,8 +25,7 @@ namespace StudyPlanner.Utils.Converters
 
             // Indexing the dictionary throws if the paper name has no entry, so the bound value
             // must be an existing key.
-            string[] test = autoInitTopics.Paper[currentValue];
-            return test;
+            return autoInitTopics.Paper[currentValue];
         }
 
         /// <summary>

@@ -43,8 +43,7 @@ namespace StudyPlanner.Utils.Converters
 
             // A new PresetSubject pairs the subject name and level with the combined list, leaving
             // the Subject otherwise unchanged.
-            Models.PresetSubject test = new Models.PresetSubject(subjectName, level, combinedPresets);
-            return test;
+            return new Models.PresetSubject(subjectName, level, combinedPresets);
         }
 
         /// <summary>

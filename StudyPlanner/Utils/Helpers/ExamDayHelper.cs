@@ -27,8 +27,7 @@ namespace StudyPlanner.Utils.Helpers
             // Logs the start with its ticks so the value sent to the query can be checked.
             Console.WriteLine($"Start date sent: {start_dt}, {start_dt.Ticks}");
 
-            var sqlResult = await ExamRepository.GetExamsBetween(start_dt, end);
-            return sqlResult;
+            return await ExamRepository.GetExamsBetween(start_dt, end);
         }
 
         /// <summary>
@@ -39,8 +38,7 @@ namespace StudyPlanner.Utils.Helpers
         {
             // Uses UTC now, matching the UTC start used by GetExamsBetween.
             var start = DateTime.UtcNow;
-            var sqlResult = await ExamRepository.GetNextExam(start);
-            return sqlResult;
+            return await ExamRepository.GetNextExam(start);
         }
     }
 }

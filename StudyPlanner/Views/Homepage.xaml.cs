@@ -9,6 +9,7 @@ namespace StudyPlanner.Views
     using StudyPlanner.Utils;
     using StudyPlanner.Views.Modals;
     using System.Linq;
+    using StudyPlanner.Models;
     using StudyPlanner.Models.Entities;
     using StudyPlanner.Services;
     using Rg.Plugins.Popup.Services;
@@ -214,7 +215,7 @@ namespace StudyPlanner.Views
             if (result)
             {
                 tracker.SendEvent(FirebaseEvents.IMPORT_FROM_MY_EXAMS_COMPLETED);
-                // The alert is not awaited, so the refresh and the jump to menu item 4 below run
+                // The alert is not awaited, so the refresh and the jump to Subjects below run
                 // while it is still open.
                 DisplayAlert("Success!", "Your Exams have been imported.", "Ok");
             }
@@ -229,9 +230,9 @@ namespace StudyPlanner.Views
             {
                 await viewModel.Refresh();
 
-                // After an import the user is taken to menu item 4, the same target as the
+                // After an import the user is taken to Subjects, the same target as the
                 // Subjects button.
-                await RootPage.NavigateFromMenu(4);
+                await RootPage.NavigateFromMenu((int)MenuItemType.Subjects);
             });
         }
 
@@ -335,23 +336,21 @@ namespace StudyPlanner.Views
         {
             DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.OPENED_SUBJECTS_PAGE_FROM_HOMEPAGE);
 
-            // The indices 4, 5 and 6 are positions in the root MainPage menu, so they must stay in
-            // step with that menu's order.
-            Device.InvokeOnMainThreadAsync(async () => await RootPage.NavigateFromMenu(4));
+            Device.InvokeOnMainThreadAsync(async () => await RootPage.NavigateFromMenu((int)MenuItemType.Subjects));
         }
 
         private void priorityClick(HomepageViewModel obj)
         {
             DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.OPENED_PRIORITIES_PAGE_FROM_HOMEPAGE);
 
-            Device.InvokeOnMainThreadAsync(async () => await RootPage.NavigateFromMenu(5));
+            Device.InvokeOnMainThreadAsync(async () => await RootPage.NavigateFromMenu((int)MenuItemType.Priority));
         }
 
         private void availabilityClick(HomepageViewModel obj)
         {
             DependencyService.Get<IEventTracker>().SendEvent(FirebaseEvents.OPENED_AVAILABILTY_PAGE_FROM_HOMEPAGE);
 
-            Device.InvokeOnMainThreadAsync(async () => await RootPage.NavigateFromMenu(6));
+            Device.InvokeOnMainThreadAsync(async () => await RootPage.NavigateFromMenu((int)MenuItemType.Availability));
         }
         #endregion
     }

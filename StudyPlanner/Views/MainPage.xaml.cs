@@ -21,15 +21,15 @@ namespace StudyPlanner.Views
         {
             InitializeComponent();
 
-            // Key 1 is the XAML detail stack with Homepage at its root. Every branch switches
+            // The Home key is the XAML detail stack with Homepage at its root. Every branch switches
             // Detail back to it, so all screens share one back stack.
-            MenuPages.Add(1, (NavigationPage)Detail);
-            // Keys 4, 5 and 6 share this one wrapper around Step1Subjects.Current. Branches that
-            // use a wrapper push only its RootPage, which here is Step1Subjects.Current.
+            MenuPages.Add((int)MenuItemType.Home, (NavigationPage)Detail);
+            // Subjects, Priority and Availability share this one wrapper around Step1Subjects.Current.
+            // Branches that use a wrapper push only its RootPage, which here is Step1Subjects.Current.
             NavigationPage Navpage = new NavigationPage(Step1Subjects.Current);
-            MenuPages.Add(4, Navpage);
-            MenuPages.Add(5, Navpage);
-            MenuPages.Add(6, Navpage);
+            MenuPages.Add((int)MenuItemType.Subjects, Navpage);
+            MenuPages.Add((int)MenuItemType.Priority, Navpage);
+            MenuPages.Add((int)MenuItemType.Availability, Navpage);
         }
 
         public async Task PopToPage(Object page)
@@ -95,14 +95,14 @@ namespace StudyPlanner.Views
                 List<Subject> subjects = await database.GetSubjectsAsync();
                 if (((int)MenuItemType.Subjects) == id)  // Subjects
                 {
-                    Detail = MenuPages[1];
+                    Detail = MenuPages[(int)MenuItemType.Home];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);
                     IsPresented = false;
                     Step1Subjects page = Step1Subjects.Current;
                     if (Detail.Navigation.NavigationStack.Contains(page)) await PopToPage(page);
                     else
                     {
-                        ((Xamarin.Forms.Element)page).Parent = null;
+                        page.Parent = null;
                         await Detail.Navigation.PushAsync(page);
                         MessagingCenter.Send<ContentPage>(page, Events.REFRESH);
                     }
@@ -110,7 +110,7 @@ namespace StudyPlanner.Views
                 else if (((int)MenuItemType.Priority) == id)  // Priorities
                 {
                     if (DeviceInfo.Platform == DevicePlatform.iOS) { IsGestureEnabled =false; }
-                    Detail = MenuPages[1];
+                    Detail = MenuPages[(int)MenuItemType.Home];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);
                     // Without any subjects, nothing is pushed and the menu stays open.
                     if (subjects.Count > 0)
@@ -120,7 +120,7 @@ namespace StudyPlanner.Views
                         if (Detail.Navigation.NavigationStack.Contains(page)) await PopToPage(page);
                         else
                         {
-                            ((Element)page).Parent = null;
+                            page.Parent = null;
                             await Detail.Navigation.PushAsync(page);
                             Step1Subjects step1page = Step1Subjects.Current;
                             if (!Detail.Navigation.NavigationStack.Contains(step1page))
@@ -135,7 +135,7 @@ namespace StudyPlanner.Views
                 }
                 else if (((int)MenuItemType.Availability) == id)  // Availability
                 {
-                    Detail = MenuPages[1];
+                    Detail = MenuPages[(int)MenuItemType.Home];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);
                     // Availability needs at least one subject with Priority above 0.
                     if (subjects.Count > 0 && subjects.Where(x => x.Priority > 0).FirstOrDefault() != null)
@@ -145,7 +145,7 @@ namespace StudyPlanner.Views
                         if (Detail.Navigation.NavigationStack.Contains(page)) await PopToPage(page);
                         else
                         {
-                            ((Element)page).Parent = null;
+                            page.Parent = null;
                             await Detail.Navigation.PushAsync(page);
                             Step1Subjects page1 = Step1Subjects.Current;
                             Step2Priority page2 = Step2Priority.Current;
@@ -174,28 +174,28 @@ namespace StudyPlanner.Views
                 }
                 else if (((int)MenuItemType.StudySessions) == id || ((int)MenuItemType.Resources) == id)  // Study Sessions, Student Resources
                 {
-                    Detail = MenuPages[1];
+                    Detail = MenuPages[(int)MenuItemType.Home];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);
                     IsPresented = false;
                     Page p = newPage.RootPage;
                     if (Detail.Navigation.NavigationStack.Contains(p)) await PopToPage(p);
                     else
                     {
-                        ((Element)p).Parent = null;
+                        p.Parent = null;
                         await Detail.Navigation.PushAsync(p);
                     }
                 }
                 else if (((int)MenuItemType.Home) == id)  // Overview
                 {
-                    Detail = MenuPages[1];
+                    Detail = MenuPages[(int)MenuItemType.Home];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);
                     IsPresented = false;
-                    // Overview is Homepage, the root of the key-1 stack.
+                    // Overview is Homepage, the root of the Home stack.
                     await Detail.Navigation.PopToRootAsync(false);
                 }
                 else // Final History, Export, Timeplan,  and MyPrpgress
                 {
-                    Detail = MenuPages[1];
+                    Detail = MenuPages[(int)MenuItemType.Home];
                     if (Device.RuntimePlatform == "Android") await Task.Delay(100);
                     // These screens open only when CountExamsSessionsFromToday returns more than
                     // 0. Otherwise the menu stays open.
@@ -206,7 +206,7 @@ namespace StudyPlanner.Views
                         if (Detail.Navigation.NavigationStack.Contains(page)) await PopToPage(page);
                         else
                         {
-                            ((Element)page).Parent = null;
+                            page.Parent = null;
                             await Detail.Navigation.PushAsync(page);
                         }
                     }

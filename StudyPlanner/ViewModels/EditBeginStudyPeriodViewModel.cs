@@ -62,7 +62,7 @@ namespace StudyPlanner.ViewModels
                 if (sessionMins == null)
                 {
                     TimeSpan startTime = TimeSpan.FromSeconds(Session.StudiedTimeLength);
-                    sessionMins = (int)startTime.Minutes;
+                    sessionMins = startTime.Minutes;
                 }
                 return sessionMins;
             }
@@ -81,7 +81,7 @@ namespace StudyPlanner.ViewModels
                 if (sessionSecs == null)
                 {
                     TimeSpan startTime = TimeSpan.FromSeconds(Session.StudiedTimeLength);
-                    sessionSecs = (int)startTime.Seconds;
+                    sessionSecs = startTime.Seconds;
                 }
                 return sessionSecs;
             }
